@@ -17,9 +17,11 @@ public class PauseMenuScript : MonoBehaviour
         pauseAudio = GetComponent<AudioSource>();
     }
 
-    //quits game back to main menu
+    //quits game back to main menu, setting time and audio back first since both outlive the scene
     public void OnQuitClicked()
     {
+        Time.timeScale = 1;
+        AudioListener.pause = false;
         SceneManager.LoadScene("Menu");
     }
 

@@ -69,6 +69,11 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
+        // Calls the method on every script of the object that has it, as a button's click does.
+        public void SendMessage(string methodName, object value = null)
+        {
+            foreach (var c in components.ToList()) Engine.Send(c, methodName, value == null ? new object[0] : new[] { value });
+        }
 
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
