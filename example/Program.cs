@@ -36,7 +36,7 @@ public static class Program
     }
 
     // Axes are held for the line, the mouse stays where it was put; presses and calls (a UI
-    // button's click or an animation event) happen on the line's first frame.
+    // button's click or an animation event, after the scripts' updates) happen on the line's first frame.
     public static void Play(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -53,11 +53,12 @@ public static class Program
             else if (name == "call") calls.Add(value);
             else Input.axes[axisNames.GetValueOrDefault(name, name)] = Num(value);
         }
-        foreach (var call in calls) Call(call);
-        for (int frames = (int)Math.Round(Num(words[0]) / Engine.FrameTime); frames > 0; frames--)
+        int frames = Math.Max(1, (int)Math.Round(Num(words[0]) / Engine.FrameTime));
+        for (int frame = 0; frame < frames; frame++)
         {
             Engine.Frame();
             Input.pressed.Clear();
+            if (frame == 0) calls.ForEach(Call);
         }
     }
 
@@ -68,9 +69,10 @@ public static class Program
     {
         var parts = call.Split(':', 2);
         int dot = parts[0].LastIndexOf('.');
-        var target = Engine.Objects.Last(o => o.name == parts[0].Substring(0, dot));
+        var target = Find(parts[0].Substring(0, dot));
         string method = parts[0].Substring(dot + 1);
-        if (method == "SetActive") target.SetActive(bool.Parse(parts[1]));
+        if (target == null) Console.Error.WriteLine("no object " + parts[0].Substring(0, dot));
+        else if (method == "SetActive") target.SetActive(bool.Parse(parts[1]));
         else target.SendMessage(method, parts.Length > 1 ? parts[1] : null);
     }
 
@@ -93,7 +95,7 @@ public static class Program
         {
             var torch = player.GetComponent<PlayerScript>().Torch;
             s.Add($"player={player.transform.position} facing={player.transform.rotation.eulerAngles.y:F0}");
-            s.Add($"torch={(torch.enabled ? "on" : "off")} beam={Find("LightBeam").transform.localScale.z:F2}" + (Showing("Pulses") ? " pulses" : ""));
+            s.Add($"torch={(torch.enabled && torch.gameObject.activeInHierarchy ? "on" : "off")} beam={Find("LightBeam").transform.localScale.z:F2}" + (Showing("Pulses") ? " pulses" : ""));
             s.Add($"lightning={Find("LightningLight").GetComponent<Light>().intensity:F1} poster={Find("Poster").transform.rotation.eulerAngles.y:F0}");
         }
         var menuLight = Find("MenuLight");
@@ -181,16 +183,16 @@ public static class Program
         gameOverPanel.Add<MenuScript>(m => { m.PositiveSound = Sound(gameOverCanvas, "positive"); m.NegativeSound = Sound(gameOverCanvas, "negative"); });
 
         var player = Make("Player", tag: "Player");
-        player.Add<CharacterController>();
+        player.Add<CharacterController>(c => c.radius = 1);
         var gun = Make("Gun", player, V(0, 1, 0.5f));
         var torch = Make("Torch", gun).Add<Light>(l => l.enabled = false);
         var flashlight = Make("Flashlight", gun);
         flashlight.Add<Renderer>(r => r.materials = new[] { Mat("Body"), Mat("Lens"), Mat("Glow") });
         var model = Make("Model", player);
         model.Add<Animator>(); model.Add<Animation>();
-        var beam = Make("LightBeam", gun, V(0, 0, 3), "Projectile", false);
+        var beam = Make("LightBeam", gun, V(0, 0, 5), "Projectile", false);
         beam.transform.localScale = V(2, 2, 2);
-        beam.Add<Collider>(c => c.radius = 1.25f); beam.Add<BeamScript>();
+        beam.Add<Collider>(c => c.radius = 2.5f); beam.Add<BeamScript>();
         var pulses = Make("Pulses", beam, active: false);
         var tint = Mat("Pulse");
         tint.SetColor("_Tint", new Color(1, 1, 0.8f, 0.6f));
@@ -211,7 +213,7 @@ public static class Program
         Make("Fill", bar).Add<Image>();
         var playerScript = player.Add<PlayerScript>(p =>
         {
-            p.MoveSpeed = 5; p.RegenSpeed = 10; p.StartHealth = 10; p.RegenDelay = 3;
+            p.MoveSpeed = 5; p.RegenSpeed = 10; p.StartHealth = 20; p.RegenDelay = 3;
             p.Torch = torch; p.Gun = gun.transform; p.Flashlight = flashlight; p.PlayerModelObject = model; p.Pulses = pulses;
             p.LightBeam = beam; p.PausePanel = pausePanel; p.GameOverPanel = gameOverPanel; p.HealthBar = slider;
             p.TorchAudio = Sound(player, "torch click", 0.1f); p.FootstepAudioSource = stepSource; p.OuchSource = ouchScript;
@@ -248,11 +250,11 @@ public static class Program
         {
             c.Player = player; c.Cloud = cloud;
             c.WaveSettings = new[] {
-                new SpawnSettings { CloudSpeed = 4, SpawnRateInSeconds = 2, MaxCloudSize = 3, CloudType = CloudTarget.PlayerLastPostiion },
-                new SpawnSettings { CloudSpeed = 5, SpawnRateInSeconds = 1.5f, MaxCloudSize = 4, CloudType = CloudTarget.Center },
-                new SpawnSettings { CloudSpeed = 5, SpawnRateInSeconds = 1.5f, MaxCloudSize = 3, CloudType = CloudTarget.Homing },
-                new SpawnSettings { CloudSpeed = 6, SpawnRateInSeconds = 1.2f, MaxCloudSize = 4, CloudType = CloudTarget.PlayerLastPostiion },
-                new SpawnSettings { CloudSpeed = 6, SpawnRateInSeconds = 1, MaxCloudSize = 5, CloudType = CloudTarget.Homing } };
+                new SpawnSettings { CloudSpeed = 3, SpawnRateInSeconds = 2, MaxCloudSize = 3, CloudType = CloudTarget.PlayerLastPostiion },
+                new SpawnSettings { CloudSpeed = 3, SpawnRateInSeconds = 2, MaxCloudSize = 4, CloudType = CloudTarget.Center },
+                new SpawnSettings { CloudSpeed = 3, SpawnRateInSeconds = 2, MaxCloudSize = 3, CloudType = CloudTarget.Homing },
+                new SpawnSettings { CloudSpeed = 4, SpawnRateInSeconds = 2, MaxCloudSize = 4, CloudType = CloudTarget.PlayerLastPostiion },
+                new SpawnSettings { CloudSpeed = 4, SpawnRateInSeconds = 2, MaxCloudSize = 3, CloudType = CloudTarget.Homing } };
         });
         var bed = Make("Bed", position: V(-14, 0, -7));
         bed.Add<Collider>(c => c.radius = 1.5f);
@@ -264,7 +266,7 @@ public static class Program
         level.Add<LevelScript>(l =>
         {
             l.Spawner = spawner; l.Tutorial = tutorial; l.Bed = bedEnd; l.Music = music; l.DoorAudio = Find("door creak").GetComponent<AudioSource>();
-            l.TimeBeforeFirstLevel = 2; l.TimeBetweenLevels = 3; l.LevelLength = 8;
+            l.TimeBeforeFirstLevel = 2; l.TimeBetweenLevels = 3; l.LevelLength = 6;
         });
         var toybox = Make("Toybox", position: V(8, 0, -6));
         toybox.Add<Collider>(c => c.radius = 1.5f);
