@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, DontSave = 52 }
+    public enum HideFlags { DontSave = 52 }
 
     public class Object
     {
@@ -91,12 +91,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool enabled_ = true;
-        public bool enabled
-        {
-            get => enabled_;
-            set { if (enabled_ && !value && gameObject.activeInHierarchy) Engine.Send(this, "OnDisable"); enabled_ = value; }
-        }
+        public bool enabled = true;
     }
 
     public class MonoBehaviour : Behaviour

@@ -226,7 +226,9 @@ public class JobTests
         Assert.Equal(new[] { 1, 1 }, Clouds.Select(c => c.GetComponent<CloudScript>().startsize));
         Assert.Equal(2, CloudScript.CloudCount);
         Assert.NotNull(Find("CloudExplosion(Clone)"));
-        Play("0.6 mouse=1600,450 hold=Mouse0");
+        // Size 1 bursts alone: no smaller cloud shows on any frame.
+        var sizes = Enumerable.Range(0, 30).SelectMany(_ => { Play("0.02 mouse=1600,450 hold=Mouse0"); return Clouds.Select(c => c.GetComponent<CloudScript>().startsize).ToList(); });
+        Assert.DoesNotContain(0, sizes.ToList());
         Assert.Empty(Clouds);
         Assert.Equal(0, CloudScript.CloudCount);
         Assert.False(Find("Pulses").activeSelf);
