@@ -79,7 +79,7 @@ public static class Program
     static GameObject Find(string name) => Engine.Objects.LastOrDefault(o => o.name == name);
     static bool Showing(string name) => Engine.Objects.Any(o => o.name == name && o.activeInHierarchy);
 
-    public static string Status()
+    static string Status()
     {
         var s = new List<string> { $"t={Time.time:F2}", "scene=" + Engine.Scene };
         var level = LevelScript.main;
