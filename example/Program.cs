@@ -164,9 +164,9 @@ public static class Program
 
     static void MainScene()
     {
-        Make("MainCamera", position: V(0, 20, 0), tag: "MainCamera").Add<Camera>(c => c.orthographicSize = 10);
-        Find("MainCamera").transform.rotation = Quaternion.Euler(90, 0, 0);
-        Find("MainCamera").Add<PostProcessingBehaviour>();
+        var camera = Make("MainCamera", position: V(0, 20, 0), tag: "MainCamera");
+        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+        camera.Add<Camera>(c => c.orthographicSize = 10); camera.Add<PostProcessingBehaviour>();
         // The room's walls: large spheres just outside the view.
         foreach (var at in new[] { V(0, 0, 110), V(0, 0, -110), V(118, 0, 0), V(-118, 0, 0) })
         {
@@ -223,7 +223,8 @@ public static class Program
             h.player = playerScript; h.RegenColour = new Color(0, 0.5f, 1);
             h.HealthColours = new Gradient { colorKeys = new[] { new GradientColorKey(new Color(1, 0, 0), 0), new GradientColorKey(new Color(0, 1, 0), 1) } };
         });
-        Make("FPS", ui).Add<Text>(); Find("FPS").Add<FPSText>();
+        var fps = Make("FPS", ui);
+        fps.Add<Text>(); fps.Add<FPSText>();
         var pause = Make("PauseMenu", ui);
         pause.Add<AudioSource>(a => a.ignoreListenerPause = true);
         pause.Add<PauseMenuScript>(p => { p.PauseSound = Clip("pause"); p.UnpauseSound = Clip("unpause"); p.PausePanel = pausePanel; });
@@ -260,12 +261,12 @@ public static class Program
         bed.Add<Collider>(c => c.radius = 1.5f);
         var bedEnd = bed.Add<BedEndScript>();
         var level = Make("Level");
-        var music = Sound(level, "music", 60);
+        AudioSource music = Sound(level, "music", 60), doorAudio = Sound(level, "door creak", 60);
         music.gameObject.Add<IgnorePauseAudio>();
-        foreach (var source in new[] { music, Sound(level, "door creak", 60) }) { source.loop = true; source.playOnAwake = true; }
+        foreach (var source in new[] { music, doorAudio }) { source.loop = true; source.playOnAwake = true; }
         level.Add<LevelScript>(l =>
         {
-            l.Spawner = spawner; l.Tutorial = tutorial; l.Bed = bedEnd; l.Music = music; l.DoorAudio = Find("door creak").GetComponent<AudioSource>();
+            l.Spawner = spawner; l.Tutorial = tutorial; l.Bed = bedEnd; l.Music = music; l.DoorAudio = doorAudio;
             l.TimeBeforeFirstLevel = 2; l.TimeBetweenLevels = 3; l.LevelLength = 6;
         });
         var toybox = Make("Toybox", position: V(8, 0, -6));
@@ -274,8 +275,9 @@ public static class Program
         prompt.Add<Text>(t => t.text = "Press E to look");
         toybox.Add<InteractScript>(i => { i.InteractionText = prompt; i.SoundToPlay = Clip("toy jingle"); });
 
-        var lightning = Make("LightningLight").Add<Light>();
-        Find("LightningLight").Add<LightFlickerRenvevik>(l => l.OurLight = lightning);
+        var lightningLight = Make("LightningLight");
+        var lightning = lightningLight.Add<Light>();
+        lightningLight.Add<LightFlickerRenvevik>(l => l.OurLight = lightning);
         Make("Poster", position: V(-5, 2, 9.5f)).Add<PosterScript>(p => p.LightningLight = lightning);
         var sun = Make("Sun");
         sun.transform.rotation = Quaternion.Euler(30, 0, 0);

@@ -36,7 +36,7 @@ namespace UnityEngine
         // A prefab stays out of the running scene: no lifecycle, not found by tag; Instantiate copies it.
         public static void Prefab(GameObject root)
         {
-            foreach (var t in Tree(root.transform)) { objects.Remove(t.gameObject); t.gameObject.prefab = true; }
+            foreach (var t in Tree(root.transform)) objects.Remove(t.gameObject);
         }
 
         // Destroys every object not kept by DontDestroyOnLoad, builds the scene and wakes it.

@@ -38,7 +38,7 @@ namespace UnityEngine
         public readonly Transform transform;
         public GameObject gameObject => this;
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf_ = true, kept, prefab, awoken;
+        internal bool activeSelf_ = true, kept, awoken;
 
         // New objects join the running scene; the host keeps prefabs out of it (Engine.Prefab).
         public GameObject(string name)
