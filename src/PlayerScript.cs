@@ -210,19 +210,20 @@ public class PlayerScript : MonoBehaviour
             float NewForwardValue = 0, NewStrafeValue = 0;
 
             // The four quadrants split the angle into forward and strafe weights whose magnitudes
-            // sum to 1, for example 45 degrees gives 0.5 forward and 0.5 strafe.
+            // sum to 1; strafe is positive to the player's right, so 45 degrees (ahead and to the
+            // left) gives 0.5 forward and -0.5 strafe.
             if (degreebetweenwalkdirandrotation >= 0 && degreebetweenwalkdirandrotation < 90)
-            { NewForwardValue = Map(degreebetweenwalkdirandrotation, 0, 90, 1, 0, false); NewStrafeValue = 1 - NewForwardValue; }
+            { NewForwardValue = Map(degreebetweenwalkdirandrotation, 0, 90, 1, 0, false); NewStrafeValue = NewForwardValue - 1; }
             else if (degreebetweenwalkdirandrotation >= 90 && degreebetweenwalkdirandrotation < 180)
             { NewForwardValue = Map(degreebetweenwalkdirandrotation, 90, 180, 0, -1, false); NewStrafeValue = -1 - NewForwardValue; }
             else if (degreebetweenwalkdirandrotation >= -180 && degreebetweenwalkdirandrotation < -90)
-            { NewForwardValue = Map(degreebetweenwalkdirandrotation, -90, -180, 0, -1, false); NewStrafeValue = -1 - NewForwardValue; }
+            { NewForwardValue = Map(degreebetweenwalkdirandrotation, -90, -180, 0, -1, false); NewStrafeValue = 1 + NewForwardValue; }
             else if (degreebetweenwalkdirandrotation >= -90 && degreebetweenwalkdirandrotation < 0)
             { NewForwardValue = Map(degreebetweenwalkdirandrotation, 0, -90, 1, 0, false); NewStrafeValue = 1 - NewForwardValue; }
 
             PlayerAnimComp.SetFloat("Forward", NewForwardValue);
             PlayerAnimComp.SetFloat("Strafe", NewStrafeValue);
-            PlayerAnimComp.SetFloat("SpeedParam", Mathf.Abs(NewStrafeValue * 2 + NewForwardValue * 1.4f));
+            PlayerAnimComp.SetFloat("SpeedParam", Mathf.Abs(NewStrafeValue) * 2 + Mathf.Abs(NewForwardValue) * 1.4f);
         }       
     }
 

@@ -264,6 +264,13 @@ public class JobTests
         script.FlashlightIsToggle = true;
         Play("0.1 hold=Mouse0 mouse=1600,460", "0.1 mouse=1600,460");
         Assert.True(script.Torch.enabled);
+        // Facing east, a walk ahead and to the right strafes right, ahead and to the left strafes left.
+        Play("0.3 LookX=1 Vertical=1 Horizontal=1");
+        Assert.Equal(0.5f, animator.GetFloat("Strafe"), 1);
+        Assert.Equal(1.7f, animator.GetFloat("SpeedParam"), 1);
+        Play("0.3 LookX=1 Vertical=1 Horizontal=-1");
+        Assert.Equal(-0.5f, animator.GetFloat("Strafe"), 1);
+        Assert.Equal(1.7f, animator.GetFloat("SpeedParam"), 1);
     }
 
     [Fact]
