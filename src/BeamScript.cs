@@ -3,13 +3,15 @@ using UnityEngine;
 public class BeamScript : MonoBehaviour {
 
 	private GameObject pulses;
+	private Collider cloud;
 
 	void Start () {
 		pulses = this.transform.GetChild (0).gameObject;
 	}
 	
 	void Update () {
-	
+		// A cloud destroyed inside the beam raises no OnTriggerExit, so its pulses go off here.
+		if (cloud == null) { pulses.SetActive (false); }
 	}
 
 	void OnDisable()
@@ -23,6 +25,7 @@ public class BeamScript : MonoBehaviour {
 	void OnTriggerStay (Collider other)
 	{
 		if (other.tag == "Cloud") {
+			cloud = other;
 			pulses.SetActive (true);
 		}
 	}

@@ -219,7 +219,8 @@ namespace UnityEngine
                 if (!touching.Contains(p)) Both(p, "OnTriggerEnter");
                 Both(p, "OnTriggerStay");
             }
-            foreach (var p in touching.Where(p => !now.Contains(p)).ToList()) Both(p, "OnTriggerExit");
+            // As in Unity, a collider destroyed inside a trigger raises no OnTriggerExit.
+            foreach (var p in touching.Where(p => !now.Contains(p) && !p.Item1.destroyed && !p.Item2.destroyed).ToList()) Both(p, "OnTriggerExit");
             touching = now;
         }
 
