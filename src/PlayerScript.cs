@@ -41,7 +41,7 @@ public class PlayerScript : MonoBehaviour
         health = StartHealth; HealthBar.value = health / StartHealth;
         cc = GetComponent<CharacterController>();
 
-        if (!(PlayerModelObject == null))
+        if (PlayerModelObject != null)
         {
             PlayerAnimComp = PlayerModelObject.GetComponent<Animator>();
             PlayerAnimationComp = PlayerModelObject.GetComponent<Animation>();
@@ -55,7 +55,7 @@ public class PlayerScript : MonoBehaviour
         RaycastHit hit;
         // The beam scale is proportional to the wall distance: a hit at 10 units gives half the
         // original scale, at 20 the original. With no wall within 50 units the last scale is kept.
-        if (Physics.Raycast(Gun.transform.position, Gun.forward * 50, out hit, 50, LayerMask.GetMask("Walls"))) { LightBeam.transform.localScale = (hit.distance * origlbscale) / 20; }
+        if (Physics.Raycast(Gun.position, Gun.forward * 50, out hit, 50, LayerMask.GetMask("Walls"))) { LightBeam.transform.localScale = (hit.distance * origlbscale) / 20; }
 
         // Nothing below runs while paused or after game over, including regen and animation.
         if (!PausePanel.activeSelf && !GameOverPanel.activeSelf)
@@ -75,7 +75,7 @@ public class PlayerScript : MonoBehaviour
             {
                 usingcontroller = true;
                 float joystickangle = Mathf.Atan2(vertical, horizontal) * Mathf.Rad2Deg;
-                Quaternion rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, joystickangle + 90, 0), 14.4f * Time.deltaTime); transform.rotation = rotation;
+                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, joystickangle + 90, 0), 14.4f * Time.deltaTime);
                 ToggleTorch(true);
                 untouchedtime = 0;
             }
@@ -83,8 +83,7 @@ public class PlayerScript : MonoBehaviour
 
             if (!usingcontroller)
             {
-                Quaternion rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(mousepos), 43.2f * Time.deltaTime);
-                transform.rotation = rotation;
+                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(mousepos), 43.2f * Time.deltaTime);
             }
             // Any mouse movement hands aiming back to the mouse on the next frame.
             if (Input.mousePosition != oldmousepos) { usingcontroller = false; }
