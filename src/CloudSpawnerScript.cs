@@ -78,7 +78,7 @@ public class CloudSpawnerScript : MonoBehaviour
 		if (destroyAllClouds) {
 			GameObject[] clouds = GameObject.FindGameObjectsWithTag ("Cloud");
 			foreach (GameObject cloud in clouds) {
-				Destroy (cloud.gameObject);
+				Destroy (cloud);
 			}
 		}
 	}

@@ -20,7 +20,7 @@ public class FPSText : MonoBehaviour {
 		if (Input.GetKeyDown (KeyCode.Alpha1)) {
 			// Cycles through quality levels 0, 1, 2 and back to 0. Post-processing is off only at
 			// level 0.
-			QualitySettings.SetQualityLevel( (int)Mathf.Repeat((float)QualitySettings.GetQualityLevel() + 1, 3));
+			QualitySettings.SetQualityLevel( (int)Mathf.Repeat(QualitySettings.GetQualityLevel() + 1, 3));
 			if (QualitySettings.GetQualityLevel () == 0) {
 				Camera.main.GetComponent<PostProcessingBehaviour> ().enabled = false;
 			} else {
