@@ -36,7 +36,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public readonly Transform transform;
-        public GameObject gameObject => this;
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf_ = true, kept, awoken;
 
